@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[Serializable]
+public class JumpCollider : MonoBehaviour
+{
+    public void Main()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Restart : MonoBehaviour {
+
+	public void Main () {
+
+	}
+
+}
