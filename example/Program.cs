@@ -18,7 +18,7 @@ public static class Program
   rodar SEGUNDOS      roda o jogo
   escuro 1|0          escurece ou clareia o carro (Car.SetShade)
   stats NOME          pede ao servidor as estatísticas do jogador
-  mostrar             mostra o que o último quadro desenhou e o carro";
+  mostrar             mostra o que o último quadro desenhou, o carro e o fantasma";
 
     public static void Main(string[] args)
     {
@@ -67,6 +67,8 @@ public static class Program
         var prisma = GameObject.Find("Prisma");
         if (prisma == null) return;
         Console.WriteLine($"  carro em {prisma.transform.position}, velocidade {prisma.rigidbody.velocity.magnitude.ToString("F2", CultureInfo.InvariantCulture)}, turbo {Globais.turbo.ToString("F1", CultureInfo.InvariantCulture)}");
+        var blur = (MotionBlur)GameObject.Find("Main Camera").GetComponent("MotionBlur");
+        Console.WriteLine($"  carroceria {GameObject.Find("Graphics/BodyCor").renderer.material.color}, janelas {GameObject.Find("Graphics/BodyJanelas").renderer.material.color}, luz de freio {(GameObject.Find("Graphics/BodyAdd").renderer.enabled ? "acesa" : "apagada")}, rodas da frente a {GameObject.Find("FL Wheel").transform.localEulerAngles.y.ToString("F1", CultureInfo.InvariantCulture)}°, borrão {(blur.enabled ? blur.blurAmount.ToString(CultureInfo.InvariantCulture) : "desligado")}");
         Console.WriteLine($"  fantasma em {GameObject.Find("Fantasma").transform.position}, câmera do caminho em {GameObject.Find("Camera Caminho").transform.position}");
     }
 }

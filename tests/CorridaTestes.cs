@@ -37,6 +37,7 @@ public class CorridaTestes
         EngineHost.Run(1);
         var frente = Jogo.Carro.transform.position;
         Assert.True(frente.z > 3 && frente.x == 0);
+        Assert.Equal(Jogo.Carro.rigidbody.velocity.z, Jogo.Script<Wheel>("BL Wheel").speed, 3);
         Assert.True(Jogo.Carro.audio.pitch > 0.6f);
         Assert.False(GameObject.Find("Graphics/BodyAdd").renderer.enabled);
 
