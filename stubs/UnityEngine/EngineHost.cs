@@ -54,11 +54,7 @@ namespace UnityEngine
         /// <summary>Everything goes, statics stay; the scene registered under the name is built, then Awake and Main run.</summary>
         public static void LoadScene(string name)
         {
-            pendingLoad = null;
-            foreach (var o in objects.ToList()) DestroyObject(o);
-            routines.Clear();
-            touching.Clear();
-            GUI.focused = null;
+            ClearScene();
             LoadedScene = name;
             Loads++;
             loading = true;
@@ -108,9 +104,7 @@ namespace UnityEngine
         /// <summary>Back to an empty engine, for a test.</summary>
         public static void Reset()
         {
-            foreach (var o in objects.ToList()) DestroyObject(o);
-            routines.Clear();
-            touching.Clear();
+            ClearScene();
             Input.axes.Clear();
             Input.held.Clear();
             Input.heldBefore.Clear();
@@ -120,12 +114,19 @@ namespace UnityEngine
             Time.time = 0;
             Time.timeScale = 1;
             fixedTime = 0;
-            pendingLoad = null;
             click = null;
             typed = "";
-            GUI.focused = null;
             LoadedScene = null;
             Loads = 0;
+        }
+
+        static void ClearScene()
+        {
+            pendingLoad = null;
+            foreach (var o in objects.ToList()) DestroyObject(o);
+            routines.Clear();
+            touching.Clear();
+            GUI.focused = null;
         }
 
         internal static object StartCoroutine(MonoBehaviour owner, IEnumerator body)
