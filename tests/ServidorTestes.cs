@@ -70,14 +70,6 @@ public class ServidorTestes : IDisposable
         var tempoDaAna = VoltaDe("ana");
         Jogo.Largar("bia", servlet);
         EngineHost.Click(50, 20);
-        EngineHost.Type("\b\b\bana");
-        EngineHost.Frame();
-        EngineHost.Click(120, 20);
-        EngineHost.Run(0.1f);
-        Assert.Equal(tempoDaAna, Jogo.Em(707, 13));
-        Assert.Equal("ana", Globais.ghostName);
-
-        EngineHost.Click(50, 20);
         EngineHost.Type("\b\b\bzé");
         EngineHost.Frame();
         EngineHost.Click(120, 20);
@@ -85,6 +77,20 @@ public class ServidorTestes : IDisposable
         Assert.Equal("bia", Globais.ghostName);
         Assert.Equal("bia", Jogo.Em(30, 15));
         Assert.Equal(-1, Recorder.ghostTime);
+
+        // With no ghost ever loaded, bia's own lap is still her ghost on the next lap.
+        Jogo.Volta();
+        Jogo.Dirigir(1, () => Jogo.Carro.transform.position.z > 4);
+        EngineHost.Run(0.5f);
+        Assert.NotEqual(Vector3.zero, Jogo.Objeto("Fantasma").position);
+
+        EngineHost.Click(50, 20);
+        EngineHost.Type("\b\b\bana");
+        EngineHost.Frame();
+        EngineHost.Click(120, 20);
+        EngineHost.Run(0.1f);
+        Assert.Equal(tempoDaAna, Jogo.Em(707, 13));
+        Assert.Equal("ana", Globais.ghostName);
     }
 
     [Fact]

@@ -62,11 +62,10 @@ public class Recorder : MonoBehaviour {
 		if(Globais.userName == Globais.ghostName && ghostReplay != null && ghostReplay.Length > 0)
 			bestTime = ghostTime;
 		
-		// Recording uses the ghost's interval so both runs sample at the same rate.
-		currentInterval = ghostInterval;
-		updateInterval = currentInterval;
-		
 		if (ghostTime >= 0) {
+			// Recording uses the ghost's interval so both runs sample at the same rate.
+			currentInterval = ghostInterval;
+			updateInterval = currentInterval;
 			replay.SetReplay(ghostReplay, currentInterval);
 			menu.BaixouGhost(ghostTime);
 		}
