@@ -13,33 +13,22 @@ public class RegrasTestes
         return Globais.turbo > 0;
     }
 
-    [Fact]
-    public void PistaContaAVoltaSoComOsCheckpointsEmOrdem()
+    [Theory]
+    [InlineData(true, "Checkpoint1", "Checkpoint2")]
+    [InlineData(false, "Checkpoint2", "Checkpoint1")]
+    public void PistaContaAVoltaSoComOsCheckpointsNaOrdemDoSentido(bool sentido, string primeiro, string segundo)
     {
         Jogo.Largar();
+        Track.dir = sentido;
         Assert.Equal(3, Jogo.Script<Track>("Checkpoints").checkpoints.Count);
         Assert.False(Cruza("Chegada", GameObject.Find("Agua").collider));
         Assert.True(Cruza("Chegada"));
         Assert.False(Cruza("Chegada"));
-        Cruza("Checkpoint2");
-        Cruza("Checkpoint1");
+        Cruza(segundo);
+        Cruza(primeiro);
         Assert.False(Cruza("Chegada"));
-        Cruza("Checkpoint1");
-        Cruza("Checkpoint2");
-        Assert.True(Cruza("Chegada"));
-    }
-
-    [Fact]
-    public void PistaNoSentidoInversoPedeOsCheckpointsEmOrdemDecrescente()
-    {
-        Jogo.Largar();
-        Track.dir = false;
-        Assert.True(Cruza("Chegada"));
-        Cruza("Checkpoint1");
-        Cruza("Checkpoint2");
-        Assert.False(Cruza("Chegada"));
-        Cruza("Checkpoint2");
-        Cruza("Checkpoint1");
+        Cruza(primeiro);
+        Cruza(segundo);
         Assert.True(Cruza("Chegada"));
     }
 
