@@ -142,6 +142,13 @@ public class RegrasTestes
         EngineHost.Run(1);
         Assert.Equal(parada, GameObject.Find("Camera Caminho").transform.position);
         Assert.Equal(3, segue.count);
+
+        // Ease-out alone slows the last segment down into the same end point.
+        segue.easeOut = true;
+        segue.Awake();
+        segue.StartCoroutine(segue.Start());
+        EngineHost.Run(20);
+        Assert.True((GameObject.Find("Camera Caminho").transform.position - parada).magnitude < 0.5f);
     }
 
     [Fact]

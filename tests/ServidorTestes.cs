@@ -91,6 +91,20 @@ public class ServidorTestes : IDisposable
         EngineHost.Run(0.1f);
         Assert.Equal(tempoDaAna, Jogo.Em(707, 13));
         Assert.Equal("ana", Globais.ghostName);
+
+        // A server that never answers trips the download's time-out, and bia falls back to her own name.
+        var mudo = new TcpListener(IPAddress.Loopback, 0);
+        mudo.Start();
+        ServerConnection.servlet = "http://127.0.0.1:" + ((IPEndPoint)mudo.LocalEndpoint).Port + "/score";
+        EngineHost.RequestWait = TimeSpan.FromSeconds(0.5);
+        EngineHost.Click(50, 20);
+        EngineHost.Type("\b\b\bcid");
+        EngineHost.Frame();
+        EngineHost.Click(120, 20);
+        EngineHost.Run(21);
+        mudo.Stop();
+        Assert.Equal("bia", Jogo.Em(30, 15));
+        Assert.Equal(-1, Recorder.ghostTime);
     }
 
     [Fact]

@@ -183,12 +183,12 @@ public class Car : MonoBehaviour
         {
             // Stops any running fade by name before starting the next.
             StopCoroutine("SetColorK");
-            StartCoroutine_Auto(self_.SetColorK(0.4f));
+            StartCoroutine("SetColorK", 0.4f);
         }
         else
         {
             StopCoroutine("SetColorK");
-            StartCoroutine_Auto(self_.SetColorK(1f));
+            StartCoroutine("SetColorK", 1f);
         }
     }
 

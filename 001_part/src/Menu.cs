@@ -215,11 +215,12 @@ public class Menu : MonoBehaviour
 
             #region FEEDBACK VOLTA E POSIÇÃO
             // timeVolta and timePosicao are set to currentInterval when a lap ends or is
-            // registered. They count down here, so each feedback panel shows for that many seconds
-            // of game time.
+            // registered. They count down here on the repaint event, which comes once a frame, so
+            // each feedback panel shows for that many seconds of game time.
             if (timeVolta >= 0)
             {
-                timeVolta -= Time.deltaTime;
+                if (Event.current.type == EventType.Repaint)
+                    timeVolta -= Time.deltaTime;
 
                 GUI.Label(new Rect(Screen.width / 2 - 100, 40, 200, imgMancha.height), feedbackVoltaAtual, GuiStyleMenuDBig);
 
@@ -241,7 +242,8 @@ public class Menu : MonoBehaviour
 
             if (timePosicao >= 0)
             {
-                timePosicao -= Time.deltaTime;
+                if (Event.current.type == EventType.Repaint)
+                    timePosicao -= Time.deltaTime;
 
                 GUI.Label(new Rect(Screen.width - 180, 92, imgMancha.width + 40, imgMancha.height + 10), imgMancha);
                 GUI.Label(new Rect(Screen.width - 210, 105, 150, imgMancha.height), "Lugar no ranking: ", GuiStyleMenuDBranco);

@@ -219,7 +219,8 @@ public class PathFollow : MonoBehaviour
         int startedcount = count;
         
         bool slowdown = false;
-        float slowtime = 0;
+        // Ease-out runs slowtime down from 1, where ease-in leaves it.
+        float slowtime = easeIn ? 0 : 1;
         
         doLoop = true;
         t = 0;

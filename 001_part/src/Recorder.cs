@@ -76,11 +76,12 @@ public class Recorder : MonoBehaviour {
 	
 	// download score and replay file in a byte array
 	public void ReplayCallback(byte[] res, string err) {
+		ghostTime = -1; // the wait is over; only a good payload sets a ghost
 		if(err != null)
 			Debug.Log("ERROR: " + err);
 		else {
 			// The first 8 bytes are two floats, ghost time then interval; anything after them is
-			// the replay itself. Shorter payloads are ignored.
+			// the replay itself. Shorter payloads leave no ghost.
 			if(res.Length >= 8) {
 			
 				byte[] aux1 = new byte[4];

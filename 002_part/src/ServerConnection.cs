@@ -105,6 +105,12 @@ public class ServerConnection : MonoBehaviour {
             elapsed += Time.deltaTime;
         } 	
 
+        if(!www.isDone)
+        {
+            if(fn != null)
+                fn(null, "timeout");
+            yield break;
+        }
         yield return www;
 
         if(fn != null)
@@ -123,6 +129,12 @@ public class ServerConnection : MonoBehaviour {
             elapsed += Time.deltaTime;
         }
                                                                                       
+        if(!www.isDone)
+        {
+            if(fn != null)
+                fn(null, "timeout");
+            yield break;
+        }
         if(fn != null)
             fn(www.bytes, www.error);
     }
@@ -139,6 +151,12 @@ public class ServerConnection : MonoBehaviour {
             elapsed += Time.deltaTime;
         } 	
 
+        if(!www.isDone)
+        {
+            if(fn != null)
+                fn(null, "timeout");
+            yield break;
+        }
         yield return www;
         
         if(fn != null)

@@ -39,6 +39,8 @@ namespace UnityEngine
         public static readonly List<string> Log = new List<string>();
         public static string LoadedScene { get; private set; }
         public static int Loads { get; private set; }
+        /// <summary>How long, in real time, a WWW waits for the server's answer before it stays unfinished.</summary>
+        public static TimeSpan RequestWait = TimeSpan.FromSeconds(10);
 
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
@@ -88,7 +90,7 @@ namespace UnityEngine
             CallAll("Update");
             foreach (var r in routines.ToList())
             {
-                if (r.frame >= frame || r.stopped) continue;
+                if (r.frame >= frame || r.stopped || r.body.Current is WWW w && !w.isDone) continue;
                 if (r.owner.destroyed || r.owner.gameObject.destroyed || !Advance(r)) routines.Remove(r);
             }
             Drawing.Clear();
@@ -118,6 +120,7 @@ namespace UnityEngine
             typed = "";
             LoadedScene = null;
             Loads = 0;
+            RequestWait = TimeSpan.FromSeconds(10);
         }
 
         static void ClearScene()

@@ -1,6 +1,7 @@
 // Stand-in for the engine's immediate-mode GUI and its WWW class. OnGUI's labels, buttons, fields and textures
 // are kept in EngineHost.Drawing for the host to print; a host click presses the first button drawn under it.
-// WWW makes a real HTTP request with .NET, finished before its constructor returns and done from the next frame.
+// WWW makes a real HTTP request with .NET, finished before its constructor returns and done from the next frame;
+// one that the server leaves unanswered for EngineHost.RequestWait stays unfinished, as an unanswered request does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,6 +10,7 @@ using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -77,15 +79,25 @@ namespace UnityEngine
         internal static void Reset() { groups.Clear(); nextName = null; color = Color.white; }
     }
 
+    /// <summary>The GUI event that OnGUI handles; the stand-in calls OnGUI once a frame, to repaint.</summary>
+    public sealed class Event
+    {
+        public static readonly Event current = new Event();
+        public EventType type = EventType.Repaint;
+    }
+
+    public enum EventType { Repaint }
+
     public class WWW
     {
-        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        public byte[] bytes = new byte[0];
+        static readonly HttpClient http = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+        byte[] answer = new byte[0];
         public string error;
         readonly int frame = EngineHost.frame;
         public float progress = 1;
         /// <summary>The answer is in before the constructor returns; the scripts see it from the next frame, as they would.</summary>
-        public bool isDone => EngineHost.frame > frame;
+        public bool isDone => progress > 0 && EngineHost.frame > frame;
+        public byte[] bytes => isDone ? answer : throw new InvalidOperationException("WWW is not ready downloading yet");
         public string data => Encoding.UTF8.GetString(bytes);
 
         public WWW(string url) : this(url, null, null) { }
@@ -105,11 +117,16 @@ namespace UnityEngine
                         else request.Headers.TryAddWithoutValidation(key, value);
                     }
                 }
-                using var response = http.Send(request);
+                using var wait = new CancellationTokenSource(EngineHost.RequestWait);
+                using var response = http.Send(request, wait.Token);
                 var body = new MemoryStream();
                 response.Content.ReadAsStream().CopyTo(body);
-                bytes = body.ToArray();
+                answer = body.ToArray();
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+            }
+            catch (OperationCanceledException)
+            {
+                progress = 0;
             }
             catch (Exception e)
             {
