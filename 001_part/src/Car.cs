@@ -172,7 +172,6 @@ public class Car : MonoBehaviour
 
     public void SetShade(bool dark)
     {
-        Car self_ = this;
         // Ignores repeat calls so an in-progress fade is not restarted.
         if (this.dark == dark)
         {

@@ -187,7 +187,7 @@ namespace UnityEngine
             foreach (var b in Behaviours()) if (b.enabled && !b.destroyed) Call(b, method);
         }
 
-        static object Call(MonoBehaviour b, string method, params object[] args)
+        internal static object Call(MonoBehaviour b, string method, params object[] args)
         {
             var m = b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (m == null || m.GetParameters().Length != args.Length) return null;

@@ -112,7 +112,7 @@ namespace UnityEngine
 
         public object StartCoroutine(IEnumerator routine) => EngineHost.StartCoroutine(this, routine);
         public object StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-        public object StartCoroutine(string methodName, object value) => StartCoroutine((IEnumerator)GetType().GetMethod(methodName).Invoke(this, new[] { value }));
+        public object StartCoroutine(string methodName, object value) => StartCoroutine((IEnumerator)EngineHost.Call(this, methodName, value));
         public void StopCoroutine(string methodName) => EngineHost.StopCoroutine(this, methodName);
         public static void print(object message) => Debug.Log(message);
     }
