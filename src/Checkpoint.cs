@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 
 [Serializable]
 public class Checkpoint : MonoBehaviour
@@ -12,10 +11,8 @@ public class Checkpoint : MonoBehaviour
     public void Start()
     {
         prisma = GameObject.Find("Prisma");
-        // Registers this checkpoint in the Track's checkpoints list through a dynamic call, so
-        // Track must exist at Start.
-        UnityScript.Lang.UnityRuntimeServices.Invoke(RuntimeServices.GetProperty(GameObject.Find("Checkpoints").GetComponent("Track"), "checkpoints"), "Add", new object[] {
-            this}, typeof(MonoBehaviour));
+        // Registers this checkpoint in the Track's checkpoints list, so Track must exist at Start.
+        ((Track)GameObject.Find("Checkpoints").GetComponent("Track")).checkpoints.Add(this);
     }
 
     public void Update()
@@ -25,8 +22,7 @@ public class Checkpoint : MonoBehaviour
     public void OnTriggerEnter(Collider other)
     {
         // Only colliders belonging to Prisma or its children count as passing the checkpoint.
-        if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_Member", other, prisma.GetComponentsInChildren(typeof(Collider))))) UnityScript.Lang.UnityRuntimeServices.Invoke(GameObject.Find("Checkpoints").GetComponent("Track"), "Check", new object[] {
-            this}, typeof(MonoBehaviour));
+        if (Array.IndexOf(prisma.GetComponentsInChildren(typeof(Collider)), other) >= 0) ((Track)GameObject.Find("Checkpoints").GetComponent("Track")).Check(this);
     }
 
     public void Main()

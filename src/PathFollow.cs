@@ -61,7 +61,7 @@ public class PathFollow : MonoBehaviour
         if (RuntimeServices.ToBool(mScript) && RuntimeServices.ToBool(RuntimeServices.GetProperty(mScript, "enabled")))
             recorder = true;
         
-        Mesh pathMesh = (Mesh)RuntimeServices.Coerce(RuntimeServices.GetProperty(path.GetComponent(typeof(MeshFilter)), "sharedMesh"), typeof(Mesh));
+        Mesh pathMesh = ((MeshFilter)path.GetComponent(typeof(MeshFilter))).sharedMesh;
         // Each path point is built from a pair of mesh vertices, so the mesh must store vertices
         // in pairs; an odd last vertex is ignored.
         pointcount = pathMesh.vertexCount/2;
