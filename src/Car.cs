@@ -105,9 +105,9 @@ public class Car : MonoBehaviour
 
         // Builds a direction whose x is the steer fraction of 90 degrees; z shrinks as x grows, so
         // full lock at 90 degrees points sideways.
-        if (frontWheelSteering) wheelFL.localRotation = wheelFR.localRotation = Quaternion.LookRotation(new Vector3(steeringInput * (steeringAngle / 90), 0f, 1 + -1 * Mathf.Abs(steeringInput * (steeringAngle / 90))));
+        if (frontWheelSteering) wheelFL.localRotation = wheelFR.localRotation = Quaternion.LookRotation(new Vector3(steeringInput * (steeringAngle / 90), 0f, 1 - Mathf.Abs(steeringInput * (steeringAngle / 90))));
         // Rear wheels mirror the front by negating x, turning opposite to the front wheels.
-        if (rearWheelSteering) wheelBL.localRotation = wheelBR.localRotation = Quaternion.LookRotation(new Vector3(steeringInput * -1 * (steeringAngle / 90), 0f, 1 + -1 * Mathf.Abs(steeringInput * (steeringAngle / 90))));
+        if (rearWheelSteering) wheelBL.localRotation = wheelBR.localRotation = Quaternion.LookRotation(new Vector3(-steeringInput * (steeringAngle / 90), 0f, 1 - Mathf.Abs(steeringInput * (steeringAngle / 90))));
 
         if (frontWheelDrive || rearWheelDrive)
         {
@@ -130,7 +130,7 @@ public class Car : MonoBehaviour
             
             // Drag is divided by torque, so with little throttle (torque 1) the motor slows
             // fastest.
-            motorSpeed += motorSpeed * -1 * motorDrag / motorTorque * Time.fixedDeltaTime;
+            motorSpeed -= motorSpeed * motorDrag / motorTorque * Time.fixedDeltaTime;
         }
 
         // The middle term is zero, so pitch rises only with motor speed: 0.6 at rest, 1.2 at

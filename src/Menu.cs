@@ -176,32 +176,32 @@ public class Menu : MonoBehaviour
         GUI.TextField(new Rect(-100, -100, 100, 15), string.Empty, 0, GuiStyleMenuBtnGhost);
 
         if (showFPS)
-            GUI.Label(new Rect((float)(Screen.width / 2 - 50), 0, 100, 20), fpsText + " FPS");
+            GUI.Label(new Rect(Screen.width / 2 - 50, 0, 100, 20), fpsText + " FPS");
 
         GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, guiAlpha);
 
-        if (Globais.estado.Equals(Globais.FADING_PLAY) || Globais.estado.Equals(Globais.FADING_PLAY_OUT) || Globais.estado.Equals(Globais.FADING_GAME_OVER))
+        if (Globais.estado == Globais.FADING_PLAY || Globais.estado == Globais.FADING_PLAY_OUT || Globais.estado == Globais.FADING_GAME_OVER)
         {
             GUI.DrawTexture(new Rect(0, 0, 2048, 2048), imgPreta);
         }
-        else if (Globais.estado.Equals(Globais.IN_3) || Globais.estado.Equals(Globais.OUT_3) || Globais.estado.Equals(Globais.CHANGE_3))
+        else if (Globais.estado == Globais.IN_3 || Globais.estado == Globais.OUT_3 || Globais.estado == Globais.CHANGE_3)
         {
             GUI.Label(new Rect(Screen.width / 2 - img3.width / 2 + 5, Screen.height / 4 - img3.height / 4, img3.width, img3.height), img3);
         }
-         else if (Globais.estado.Equals(Globais.IN_2) || Globais.estado.Equals(Globais.OUT_2) || Globais.estado.Equals(Globais.CHANGE_2))
+         else if (Globais.estado == Globais.IN_2 || Globais.estado == Globais.OUT_2 || Globais.estado == Globais.CHANGE_2)
         {
             GUI.Label(new Rect(Screen.width / 2 - img2.width / 2 + 5, Screen.height / 4 - img2.height / 4, img2.width, img2.height), img2);
         }
-         else if (Globais.estado.Equals(Globais.IN_1) || Globais.estado.Equals(Globais.OUT_1) || Globais.estado.Equals(Globais.CHANGE_1))
+         else if (Globais.estado == Globais.IN_1 || Globais.estado == Globais.OUT_1 || Globais.estado == Globais.CHANGE_1)
         {
             GUI.Label(new Rect(Screen.width / 2 - img1.width / 2 + 5, Screen.height / 4 - img1.height / 4, img1.width, img1.height), img1);
         }
-         else if (Globais.estado.Equals(Globais.IN_GO) || Globais.estado.Equals(Globais.OUT_GO) || Globais.estado.Equals(Globais.CHANGE_GO))
+         else if (Globais.estado == Globais.IN_GO || Globais.estado == Globais.OUT_GO || Globais.estado == Globais.CHANGE_GO)
         {
             GUI.Label(new Rect(Screen.width / 2 - imgAcelera.width / 2 + 15, 
                 Screen.height / 4 - imgAcelera.height / 4, imgAcelera.width + 100, imgAcelera.height), imgAcelera);
         }
-         else if (Globais.estado.Equals(Globais.INTERFACE_IN) || Globais.estado.Equals(Globais.PLAY))
+         else if (Globais.estado == Globais.INTERFACE_IN || Globais.estado == Globais.PLAY)
         {
             // While the name field has focus, a transparent button covers the screen right of the
             // panel. Clicking anywhere there drops focus and restores the time scale saved when
@@ -230,13 +230,13 @@ public class Menu : MonoBehaviour
                 {
                     GUI.Label(new Rect(Screen.width / 2 - 70, 70, imgMancha.width, imgMancha.height), imgMancha);
                     GUI.Label(new Rect(Screen.width / 2 - 55, 80, 150, imgMancha.height), "Desafio", GuiStyleMenu);
-                    GUI.Label(new Rect(Screen.width / 2 - 5, 80, 150, imgMancha.height), string.Empty + feedbackDiferenca, GuiStyleMenuVerde);
+                    GUI.Label(new Rect(Screen.width / 2 - 5, 80, 150, imgMancha.height), feedbackDiferenca, GuiStyleMenuVerde);
                 }
                 else if (melhorouTempo == 1)
                 {
                     GUI.Label(new Rect(Screen.width / 2 - 70, 70, imgMancha.width, imgMancha.height), imgMancha);
                     GUI.Label(new Rect(Screen.width / 2 - 55, 80, 150, imgMancha.height), "Desafio", GuiStyleMenu);
-                    GUI.Label(new Rect(Screen.width / 2 - 5, 80, 150, imgMancha.height), string.Empty + feedbackDiferenca, GuiStyleMenuVermelho);
+                    GUI.Label(new Rect(Screen.width / 2 - 5, 80, 150, imgMancha.height), feedbackDiferenca, GuiStyleMenuVermelho);
                 }
             }
 
@@ -247,7 +247,7 @@ public class Menu : MonoBehaviour
 
                 GUI.Label(new Rect(Screen.width - 180, 92, imgMancha.width + 40, imgMancha.height + 10), imgMancha);
                 GUI.Label(new Rect(Screen.width - 210, 105, 150, imgMancha.height), "Lugar no ranking: ", GuiStyleMenuDBranco);
-                GUI.Label(new Rect(Screen.width - 55, 105, 30, imgMancha.height), string.Empty + feedbackPosicao, GuiStyleMenuVerde);
+                GUI.Label(new Rect(Screen.width - 55, 105, 30, imgMancha.height), feedbackPosicao.ToString(), GuiStyleMenuVerde);
             }
             #endregion
                         
@@ -413,11 +413,11 @@ public class Menu : MonoBehaviour
                               
             // The reply is split on ';' into alternating name and time entries. Each time is
             // parsed with invariant culture and replaced by its formatted string.
-            Registros = new UnityScript.Lang.Array(Scores.Split(";"[0]));            
+            Registros = new UnityScript.Lang.Array(Scores.Split(';'));            
                       
             for (var i = 0; i < Registros.length / 2; i++)
             {                
-                Registros[i * 2 + 1] = FormatTime((System.Convert.ToSingle(Registros[i * 2 + 1], System.Globalization.CultureInfo.InvariantCulture)));
+                Registros[i * 2 + 1] = FormatTime(System.Convert.ToSingle(Registros[i * 2 + 1], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             RankingRetorno = true;
@@ -518,7 +518,7 @@ public class Menu : MonoBehaviour
         if (timeleft <= 0.0)
         {
             // display two fractional digits (f2 format)  
-            fpsText = string.Empty + (accum / frames).ToString("f2");
+            fpsText = (accum / frames).ToString("f2");
 
             timeleft = fpsUpdateInterval;
             accum = 0f;

@@ -91,7 +91,7 @@ public class PathFollow : MonoBehaviour
             extraRotation = true;
             // Rotation data holds three space-separated numbers per path point, for example six
             // numbers for two points.
-            string[] rots = rotationData.Split(" "[0]);
+            string[] rots = rotationData.Split(' ');
             // On a count mismatch the extra rotation is turned off and the arrays stay
             // unallocated, so later code must check extraRotation first.
             if (rots.Length != pointcount*3)
@@ -111,7 +111,7 @@ public class PathFollow : MonoBehaviour
         if (zoomData != string.Empty)
         {
             extraZoom = true;
-            string[] zooms = zoomData.Split(" "[0]);
+            string[] zooms = zoomData.Split(' ');
             // Zoom data needs exactly one value per path point.
             if (zooms.Length != pointcount)
             {

@@ -134,7 +134,7 @@ public class Recorder : MonoBehaviour {
 	// save score in server
 	public void AddScoreCallback(string resultado, string erro) {
 		if(erro == null && resultado.Length > 0)
-			menu.RegistrouVolta(System.Convert.ToInt32(resultado.Split(";"[0])[0], System.Globalization.CultureInfo.InvariantCulture));
+			menu.RegistrouVolta(System.Convert.ToInt32(resultado.Split(';')[0], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
     // gravação do melhor

@@ -104,7 +104,7 @@ public class ScriptPontes : MonoBehaviour {
 		
 		Quaternion rotacaoPonte1 = ponte1.transform.rotation;
 		// Ponte01 always takes the negated tilt of Ponte02.
-		rotacaoPonte1.x = ponte2.transform.rotation.x * -1;
+		rotacaoPonte1.x = -ponte2.transform.rotation.x;
 		ponte1.transform.rotation = rotacaoPonte1;
 	
 	}
