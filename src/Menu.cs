@@ -4,7 +4,7 @@ using System.Collections;
 [System.Serializable]
 public class Menu : MonoBehaviour
 {
-    private static bool blur = false;
+    private static bool blurOff = false;
     public static bool showFPS = false;
 
     public Texture2D imgPreta;
@@ -105,7 +105,7 @@ public class Menu : MonoBehaviour
     public void Start()
     {
         // This re-applies the static blur choice to the new scene's camera after a level load.
-        SetBlur(blur);    
+        SetBlur(blurOff);    
 
         // Time.timeScale is reset in case the scene was left while the game was paused.
         Time.timeScale = 1.0F;
@@ -148,13 +148,12 @@ public class Menu : MonoBehaviour
         this.animFramesPonta[14] = pontaFogo14;
     }
 
-    public void SetBlur(bool pause)
+    public void SetBlur(bool off)
     {
-        // blur holds the button state. true turns the camera's MotionBlur component off, so the
-        // flag reads as "blur off" despite its name.
-        blur = pause;
+        // blurOff holds the button state: true turns the camera's MotionBlur component off.
+        blurOff = off;
 
-        if (pause)
+        if (off)
             ((Behaviour)GameObject.Find("Main Camera").GetComponent("MotionBlur")).enabled = false;
         else
             ((Behaviour)GameObject.Find("Main Camera").GetComponent("MotionBlur")).enabled = true;
@@ -258,7 +257,7 @@ public class Menu : MonoBehaviour
             if (GUI.Button(new Rect(Screen.width - 74, Screen.height - 42, 32, 32), "", restartStyle))
                 Application.LoadLevel("Prisma");
 
-            if (!blur)
+            if (!blurOff)
             {
                 if (GUI.Button(new Rect(Screen.width - 106, Screen.height - 42, 32, 32), "", blurOffStyle))
                 {

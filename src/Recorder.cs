@@ -28,7 +28,7 @@ public class Recorder : MonoBehaviour {
 	/// </summary>
 	public static float ghostTime = -1;
 
-	private ReplayObject aux1;
+	private ReplayObject sample;
 
 	private float index;
 	private float sec;
@@ -84,20 +84,20 @@ public class Recorder : MonoBehaviour {
 			// the replay itself. Shorter payloads leave no ghost.
 			if(res.Length >= 8) {
 			
-				byte[] aux1 = new byte[4];
-				byte[] aux2 = new byte[4];
+				byte[] scoreBuffer = new byte[4];
+				byte[] intervalBuffer = new byte[4];
 				
 				System.IO.MemoryStream m = new System.IO.MemoryStream(res, 0, 8);
-				m.Read(aux1, 0, 4);
-				m.Read(aux2, 0, 4);
+				m.Read(scoreBuffer, 0, 4);
+				m.Read(intervalBuffer, 0, 4);
 			
-				ghostTime = System.BitConverter.ToSingle(aux1, 0);
+				ghostTime = System.BitConverter.ToSingle(scoreBuffer, 0);
 				// Only a payload that includes replay data makes the downloaded time this user's
 				// best.
 				if(Globais.userName == Globais.ghostName && res.Length > 8)
 					bestTime = ghostTime;
 				
-				currentInterval = System.BitConverter.ToSingle(aux2, 0);
+				currentInterval = System.BitConverter.ToSingle(intervalBuffer, 0);
 				updateInterval = currentInterval;
 				replay.SetReplay(ReplaySerializer.ReplayObjectArrayFromByteArray(res, 8, res.Length - 8), currentInterval);
 		  		
@@ -113,8 +113,8 @@ public class Recorder : MonoBehaviour {
 			// 1200 entries.
 			if(timeleft <= 0 && totalTime <= timeLimit) {
 				
-				aux1 = new ReplayObject();
-				aux1.Assign(body.position,
+				sample = new ReplayObject();
+				sample.Assign(body.position,
 							body.rotation,
 							wheelFL.position,
 							wheelFL.rotation,
@@ -125,7 +125,7 @@ public class Recorder : MonoBehaviour {
 							wheelBR.position,
 							wheelBR.rotation);
 				
-				transformArray.Add(aux1);
+				transformArray.Add(sample);
 				timeleft = currentInterval;
 			}
 		}

@@ -11,8 +11,8 @@ public class Replay : MonoBehaviour {
 	private float currentInterval; //Determina intervalo da posição
 	private float timeleft; //Controla o intervalo da posição
 	private float replayTime;
-	private ReplayObject aux1;
-	private ReplayObject aux2;
+	private ReplayObject previous;
+	private ReplayObject next;
 
 	private float index;
 	private float sec;
@@ -35,24 +35,24 @@ public class Replay : MonoBehaviour {
 		
 		// Playback stops once index passes the last sample, so Ceil never reads past the array.
 		if(Globais.replay && transformArray != null && index <= transformArray.Length - 1) {
-			aux1 = transformArray[(int)Mathf.Floor(index)];
-			aux2 = transformArray[(int)Mathf.Ceil(index)];
+			previous = transformArray[(int)Mathf.Floor(index)];
+			next = transformArray[(int)Mathf.Ceil(index)];
 			
 			sec = index - Mathf.Floor(index);
-			body.position = Vector3.Lerp(aux1.p, aux2.p, sec);
-			body.rotation = Quaternion.Lerp(aux1.r, aux2.r, sec);
+			body.position = Vector3.Lerp(previous.p, next.p, sec);
+			body.rotation = Quaternion.Lerp(previous.r, next.r, sec);
 			
-			wheelFL.position = Vector3.Lerp(aux1.pFL, aux2.pFL, sec);
-			wheelFL.rotation = Quaternion.Lerp(aux1.rFL, aux2.rFL, sec);
+			wheelFL.position = Vector3.Lerp(previous.pFL, next.pFL, sec);
+			wheelFL.rotation = Quaternion.Lerp(previous.rFL, next.rFL, sec);
 			
-			wheelFR.position = Vector3.Lerp(aux1.pFR, aux2.pFR, sec);
-			wheelFR.rotation = Quaternion.Lerp(aux1.rFR, aux2.rFR, sec);
+			wheelFR.position = Vector3.Lerp(previous.pFR, next.pFR, sec);
+			wheelFR.rotation = Quaternion.Lerp(previous.rFR, next.rFR, sec);
 			
-			wheelBL.position = Vector3.Lerp(aux1.pBL, aux2.pBL, sec);
-			wheelBL.rotation = Quaternion.Lerp(aux1.rBL, aux2.rBL, sec);
+			wheelBL.position = Vector3.Lerp(previous.pBL, next.pBL, sec);
+			wheelBL.rotation = Quaternion.Lerp(previous.rBL, next.rBL, sec);
 			
-			wheelBR.position = Vector3.Lerp(aux1.pBR, aux2.pBR, sec);
-			wheelBR.rotation = Quaternion.Lerp(aux1.rBR, aux2.rBR, sec);
+			wheelBR.position = Vector3.Lerp(previous.pBR, next.pBR, sec);
+			wheelBR.rotation = Quaternion.Lerp(previous.rBR, next.rBR, sec);
 
 		    try { replayTime += Time.deltaTime; } catch(System.Exception) { }
 		}

@@ -65,7 +65,7 @@ public class ServerConnection : MonoBehaviour {
 
         string sReplayInterval = replayInterval.ToString( CultureInfo.InvariantCulture );
         
-        string manjento = SHA1Sum( name + sScore + sReplayInterval + dir + secretKey );
+        string signature = SHA1Sum( name + sScore + sReplayInterval + dir + secretKey );
         
         Hashtable hash = new Hashtable();
 
@@ -75,7 +75,7 @@ public class ServerConnection : MonoBehaviour {
         hash["score"] = sScore;
         hash["replayInterval"] = sReplayInterval;
         hash["direction"] = dir;
-        hash["manjento"] = manjento;
+        hash["manjento"] = signature;
 		hash["email"] = userMail;
 		hash["acceptInfo"] = acceptInfo;
         

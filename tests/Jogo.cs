@@ -24,7 +24,7 @@ static class Jogo
         Recorder.ghostTime = -1;
         Track.dir = true;
         Menu.showFPS = false;
-        typeof(Menu).GetField("blur", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(Menu).GetField("blurOff", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         typeof(Menu).GetField("voltaAnterior", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "00:00.000");
         Inicio.Preparar(nome, servlet);
     }
