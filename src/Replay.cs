@@ -54,7 +54,7 @@ public class Replay : MonoBehaviour {
 			wheelBR.position = Vector3.Lerp(previous.pBR, next.pBR, sec);
 			wheelBR.rotation = Quaternion.Lerp(previous.rBR, next.rBR, sec);
 
-		    try { replayTime += Time.deltaTime; } catch(System.Exception) { }
+		    replayTime += Time.deltaTime;
 		}
 	}
 	
