@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of the race, through the "Prisma" scene and the engine loop, as a user plays it.</summary>
+/// <summary>What a player does in the race, one test each, through the "Prisma" scene and the engine loop, as a user plays it.</summary>
 public class CorridaTestes
 {
     [Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules and error paths that the jobs rest on.</summary>
+/// <summary>The rules and error paths that the race rests on.</summary>
 public class RegrasTestes
 {
     /// <summary>The car passes a checkpoint; true when that crossing started or ended a lap (a lap start fills the turbo).</summary>

@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The jobs that talk to the score server, against its stand-in on the loopback address.</summary>
+/// <summary>What the race does with the score server, against its stand-in on the loopback address.</summary>
 public class ServidorTestes : IDisposable
 {
     readonly ServidorPontos servidor;
